@@ -1,0 +1,26 @@
+using System.Runtime.Serialization;
+
+namespace Braranex.Aves.RemoteTasks.LegacyTools.DTOs.Requests
+{
+    [DataContract]
+    public class ShowArchiveRequestDTO : IRequestDTO
+    {
+        [DataMember]
+        public bool RequestComesFromAbal { get; set; }
+
+        [DataMember]
+        public bool ExecOnTerminalServerClient { get; set; }
+
+        [DataMember]
+        public string BaseArchiviationPath { get; set; }
+
+        [DataMember]
+        public string SubFolderName { get; set; }
+
+        [DataMember]
+        public string ArchiveName { get; set; }
+
+        [DataMember]
+        public string AvesVersion { get; set; }
+    }
+}
