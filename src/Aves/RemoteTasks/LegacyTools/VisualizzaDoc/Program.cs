@@ -285,9 +285,7 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
                 log.AppendFormat("ConsoleMode: {0}", appParams.ConsoleMode.ToString()).AppendLine();
                 log.AppendFormat("ExecOnTerminalClient: {0}", appParams.ExecOnTerminalClient.ToString()).AppendLine();
                 log.AppendFormat("InputFilePath: {0}", appParams.InputFilePath.NotNull("").ToString()).AppendLine();
-                // No line break after these two values, so they end up on the same line of the
-                // log.
-                log.AppendFormat("ParentProcessID: {0}", appParams.ParentProcessID.ToString());
+                log.AppendFormat("ParentProcessID: {0}", appParams.ParentProcessID.ToString()).AppendLine();
                 log.AppendFormat("RequestComesFromAbal: {0}", RequestComesFromAbal.ToString());
 
                 #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Braranex.SDK;
 
 namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
 {
