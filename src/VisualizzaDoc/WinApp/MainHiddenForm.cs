@@ -834,11 +834,10 @@ namespace Braranex.VisualizzaDoc.WinApp
 
 		private string leggi(ref string Sez, ref string Key, ref string File)
 		{
-			var retVal = new string('\0', 255);
+			var retVal = new StringBuilder(255);
 			var nRetLen = Convert.ToInt16(Utils.GetPrivateProfileString(Sez, Key, "", retVal, 255, File));
 
-			retVal = Strings.Left(retVal, nRetLen);
-			return retVal;
+			return Strings.Left(retVal.ToString(), nRetLen);
 		}
 
 		private void ShowInfoMessage(string msg)
