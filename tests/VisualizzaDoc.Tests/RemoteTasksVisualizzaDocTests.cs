@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Braranex.Aves.RemoteTasks.LegacyTools.DTOs.Requests;
 using Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc;
-using Braranex.SDK;
 using Xunit;
 
 namespace VisualizzaDoc.Tests
@@ -144,8 +143,7 @@ namespace VisualizzaDoc.Tests
 
         static IRequestDTO ParseInputFile(string path)
         {
-            if (BasicMyApp.Logs == null)
-                BasicMyApp.Initialize("test");
+            Runs.InitializeLog();
             MethodInfo parse = typeof(TestForm).Assembly.GetType("Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc.Program")
                 .GetMethod("ParseInputFile", BindingFlags.NonPublic | BindingFlags.Static);
             return (IRequestDTO)parse.Invoke(null, new object[] { path });

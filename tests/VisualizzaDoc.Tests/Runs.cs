@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Braranex.SDK;
 using Xunit;
 
 // The Aves stand-in listens on one port, and the clipboard is one: the tests run one at a time.
@@ -27,6 +28,13 @@ namespace VisualizzaDoc.Tests
         static string FindRoot(string dir)
         {
             return File.Exists(Path.Combine(dir, "Directory.Build.props")) ? dir : FindRoot(Path.GetDirectoryName(dir.TrimEnd('/')));
+        }
+
+        /// <summary>For the code run in this process</summary>
+        public static void InitializeLog()
+        {
+            if (BasicMyApp.Logs == null)
+                BasicMyApp.Initialize("test");
         }
 
         public static string NewWorkDir()
