@@ -127,18 +127,7 @@ namespace VisualizzaDoc.Tests
         [Fact]
         public void AMissingInputFileIsReported()
         {
-            int logLength = Runs.ReadLog(Runs.NewProgram).Length;
-            using (Process program = Runs.Start(work, "mono", Runs.NewProgram, Path.Combine(work, "manca.ave")))
-            {
-                try
-                {
-                    Assert.True(Runs.WaitFor(() => Runs.ReadLog(Runs.NewProgram).Substring(logLength).Contains("LegacyToolInputFileNotFoundException")));
-                }
-                finally
-                {
-                    program.Kill();
-                }
-            }
+            Assert.True(Runs.LogsWhileWaiting(work, Runs.NewProgram, Path.Combine(work, "manca.ave"), "LegacyToolInputFileNotFoundException"));
         }
 
         static IRequestDTO ParseInputFile(string path)

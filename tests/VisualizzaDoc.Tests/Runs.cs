@@ -104,6 +104,26 @@ namespace VisualizzaDoc.Tests
                 return new StreamReader(stream).ReadToEnd();
         }
 
+        /// <summary>
+        /// Starts the program on the input and tells whether it logs the text while it waits on
+        /// its message box; then ends it
+        /// </summary>
+        public static bool LogsWhileWaiting(string workDir, string program, string input, string text)
+        {
+            int logLength = ReadLog(program).Length;
+            using (Process process = Start(workDir, "mono", program, input))
+            {
+                try
+                {
+                    return WaitFor(() => ReadLog(program).Substring(logLength).Contains(text));
+                }
+                finally
+                {
+                    process.Kill();
+                }
+            }
+        }
+
         /// <summary>Writes an input file of @ lines</summary>
         public static string WriteInput(string workDir, string name, params string[] lines)
         {

@@ -171,18 +171,7 @@ namespace VisualizzaDoc.Tests
         [Fact]
         public void AMissingInputFileIsNotValid()
         {
-            int logLength = Runs.ReadLog(Runs.OldProgram).Length;
-            using (Process program = Runs.Start(work, "mono", Runs.OldProgram, Path.Combine(work, "manca.ave")))
-            {
-                try
-                {
-                    Assert.True(Runs.WaitFor(() => Runs.ReadLog(Runs.OldProgram).Substring(logLength).Contains("Il file specificato non è valido. Operazione annullata.")));
-                }
-                finally
-                {
-                    program.Kill();
-                }
-            }
+            Assert.True(Runs.LogsWhileWaiting(work, Runs.OldProgram, Path.Combine(work, "manca.ave"), "Il file specificato non è valido. Operazione annullata."));
         }
 
         static object Call(MainHiddenForm form, string method, params object[] args)
