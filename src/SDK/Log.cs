@@ -4,7 +4,7 @@ using System.IO;
 namespace Braranex.SDK
 {
     /// <summary>
-    /// Log file of a program: one line per entry, with time and level
+    /// File di log del programma: una riga per voce, con ora e livello
     /// </summary>
     public class Log : IDisposable
     {
@@ -13,14 +13,18 @@ namespace Braranex.SDK
         public Log(string filePath)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-            writer = new StreamWriter(filePath, true) { AutoFlush = true };
+            // Altre istanze del programma possono scrivere nello stesso log
+            writer = new StreamWriter(new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
         }
 
         private void Append(string level, string format, object[] args)
         {
             string message = (args == null || args.Length == 0) ? format : string.Format(format, args);
             lock (writer)
+            {
+                writer.BaseStream.Seek(0, SeekOrigin.End);
                 writer.WriteLine("{0:yyyy-MM-dd HH:mm:ss} [{1}] {2}", DateTime.Now, level, message);
+            }
         }
 
         public void AppendDebug(string format, params object[] args) { Append("DEBUG", format, args); }
