@@ -37,7 +37,7 @@ namespace AvesStandIn
 
     static class Program
     {
-        static int Main(string[] args)
+        static void Main(string[] args)
         {
             string address = ClientHostFactoryService.GetLegacyToolsServiceAddress(System.Diagnostics.Process.GetCurrentProcess().Id);
             ServiceHost host = new ServiceHost(typeof(LegacyToolsService));
@@ -56,8 +56,8 @@ namespace AvesStandIn
             Process child = System.Diagnostics.Process.Start(startInfo);
             child.WaitForExit();
 
-            host.Close();
-            return child.ExitCode;
+            // The threads of the service host may keep the process alive for a while: end it now
+            Environment.Exit(child.ExitCode);
         }
     }
 }
