@@ -1,6 +1,4 @@
 using System;
-using System.ComponentModel;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Diagnostics;
@@ -187,33 +185,35 @@ namespace VisualizzaDoc.Tests
                 Assert.Equal(Runs.Password, Call(form, "encryptValue", "FATT0001.PDF"));
         }
 
+        /// <summary>Extracts the archive of the document as the program does, into work/estratti</summary>
+        FileInfo Extract(string archiveName, string documentName)
+        {
+            using (MainHiddenForm form = new MainHiddenForm())
+            {
+                typeof(MainHiddenForm).GetField("NOMEFILE", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, documentName);
+                return (FileInfo)Call(form, "ExtractFileFromArchive", Path.Combine(archive, archiveName), Path.Combine(work, "estratti"));
+            }
+        }
+
         [Fact]
         public void AnArchiveWithATruncatedNameOpensWithThePasswordOfItsFile()
         {
             Runs.MakeArchive(archive, "FATT0001.zip", "FATT0001.PDF", Runs.Password.ToUpper());
-            using (MainHiddenForm form = new MainHiddenForm())
-            {
-                typeof(MainHiddenForm).GetField("NOMEFILE", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, "FATT0001");
 
-                FileInfo file = (FileInfo)Call(form, "ExtractFileFromArchive", Path.Combine(archive, "FATT0001.zip"), Path.Combine(work, "estratti"));
+            FileInfo file = Extract("FATT0001.zip", "FATT0001");
 
-                Assert.Equal("FATT0001.PDF", file.Name);
-                Assert.True(File.Exists(Path.Combine(work, "estratti", "FATT0001.PDF")));
-            }
+            Assert.Equal("FATT0001.PDF", file.Name);
+            Assert.True(File.Exists(Path.Combine(work, "estratti", "FATT0001.PDF")));
         }
 
         [Fact]
         public void AnArchiveWithAnUnknownPasswordIsNotExtracted()
         {
             Runs.MakeArchive(archive, "ALTRO.PDF.zip", "ALTRO.PDF", "sconosciuta");
-            using (MainHiddenForm form = new MainHiddenForm())
-            {
-                typeof(MainHiddenForm).GetField("NOMEFILE", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, "ALTRO.PDF");
 
-                var ex = Assert.Throws<TargetInvocationException>(() => Call(form, "ExtractFileFromArchive", Path.Combine(archive, "ALTRO.PDF.zip"), Path.Combine(work, "estratti")));
+            var ex = Assert.Throws<TargetInvocationException>(() => Extract("ALTRO.PDF.zip", "ALTRO.PDF"));
 
-                Assert.Contains("Impossibile individuare una password", ((AppManagedException)ex.InnerException).InternalErrorMessage);
-            }
+            Assert.Contains("Impossibile individuare una password", ((AppManagedException)ex.InnerException).InternalErrorMessage);
         }
 
         [Fact]
