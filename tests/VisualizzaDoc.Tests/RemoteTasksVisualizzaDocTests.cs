@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Braranex.Aves.RemoteTasks.LegacyTools.DTOs.Requests;
 using Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc;
@@ -86,6 +87,9 @@ namespace VisualizzaDoc.Tests
         public void TestModeListsTheRunningAvesAndUsesTheSelectedOne()
         {
             Process aves = Runs.StartAves(work);
+            // Short processes come and go while the list loads: one may end before its name is read
+            Process churn = Process.Start("sh", "-c \"while :; do sleep 0.1 & done\"");
+            Thread.Sleep(500);
             try
             {
                 using (TestForm form = new TestForm())
@@ -104,6 +108,7 @@ namespace VisualizzaDoc.Tests
             }
             finally
             {
+                churn.Kill();
                 Runs.StopAves(aves);
             }
         }

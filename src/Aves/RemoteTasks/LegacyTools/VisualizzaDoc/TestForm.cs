@@ -24,9 +24,15 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
             System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
             foreach (System.Diagnostics.Process process in processes)
             {
+                // Under Mono the name is read only when asked, and throws for a process that has
+                // ended since the list was taken: that process is left out.
+                string name;
+                try { name = process.ProcessName.ToLower(); }
+                catch (InvalidOperationException) { continue; }
+
                 // Only avesnet processes, and their Visual Studio host, are listed; the name
                 // comparison ignores case.
-                if (process.ProcessName.ToLower() == "avesnet")
+                if (name == "avesnet")
                 {
                     ListViewItem proc = this.ProcsList.Items.Add(process.Id.ToString());
                     // The Process is stored in the Tag so that the click can read it back
@@ -34,7 +40,7 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
                     proc.Tag = process;
                 }
                 else
-                    if (process.ProcessName.ToLower() == "avesnet.vshost")
+                    if (name == "avesnet.vshost")
                     {
                         ListViewItem proc = this.ProcsList.Items.Add(process.Id.ToString() +
                             " (Debug su Visual Studio)");
