@@ -126,6 +126,13 @@ namespace VisualizzaDoc.Tests
             Assert.Contains("Esecuzione in modalità compatibile avviata", Runs.ReadLog(Runs.NewProgram));
             Assert.True(Runs.WaitFor(() => File.Exists(Path.Combine(work, "xdg-open.log"))));
             Assert.Contains("Documento FATT0001.PDF", File.ReadAllText(Path.Combine(work, "xdg-open.log")));
+
+            // Without the older program beside it, the failure is reported
+            string alone = Path.Combine(work, "alone");
+            Directory.CreateDirectory(alone);
+            foreach (string file in new[] { "Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc.exe", "Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc.exe.config", "Braranex.Aves.RemoteTasks.dll", "Braranex.SDK.dll" })
+                File.Copy(Path.Combine(Runs.Bin, file), Path.Combine(alone, file));
+            Assert.True(Runs.LogsWhileWaiting(work, Path.Combine(alone, Path.GetFileName(Runs.NewProgram)), input, "System.Exception: Esecuzione dell'operazione in modalità compatibile fallita"));
         }
 
         [Fact]
@@ -162,7 +169,10 @@ namespace VisualizzaDoc.Tests
         [Fact]
         public void OnlyExistingAveTxtTmpFilesAreInputFiles()
         {
-            Assert.True(Utils.IsValidInputFilePath(Runs.WriteInput(work, "e.TMP", "@NOMD=X")));
+            string input = Runs.WriteInput(work, "e.TMP", "@NOMD=X");
+            Assert.True(Utils.IsValidInputFilePath(input));
+            // The same file under MONO_IOMAP=all, but the path begins with a backslash
+            Assert.False(Utils.IsValidInputFilePath(input.Replace('/', '\\')));
             Assert.False(Utils.IsValidInputFilePath(Runs.WriteInput(work, "e.doc", "@NOMD=X")));
             Assert.False(Utils.IsValidInputFilePath(Path.Combine(work, "f.ave")));
         }

@@ -97,7 +97,7 @@ namespace VisualizzaDoc.Tests
 
         public static string ReadLog(string programPath)
         {
-            string log = Path.Combine(Bin, "Logs", Path.GetFileNameWithoutExtension(programPath) + ".log");
+            string log = Path.Combine(Path.GetDirectoryName(programPath), "Logs", Path.GetFileNameWithoutExtension(programPath) + ".log");
             if (!File.Exists(log))
                 return string.Empty;
             using (var stream = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))

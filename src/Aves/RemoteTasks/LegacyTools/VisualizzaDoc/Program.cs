@@ -165,7 +165,8 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
 
                 if (!process.ProcessIsAvailable)
                 {
-                    ExecOperationInCompatibilityMode();
+                    if (!ExecOperationInCompatibilityMode())
+                        throw new Exception("Esecuzione dell'operazione in modalità compatibile fallita");
 
                     return;
                 }
@@ -186,7 +187,8 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
 
                 if (client == null)
                 {
-                    ExecOperationInCompatibilityMode();
+                    if (!ExecOperationInCompatibilityMode())
+                        throw new Exception("Esecuzione dell'operazione in modalità compatibile fallita");
 
                     return;
                 }
@@ -331,7 +333,8 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
                 // Only a missing endpoint falls back to the legacy program; any other error is
                 // rethrown to Main.
                 BasicMyApp.Logs.AppendAlert("Endpoint non disponibile. Operazione ridirezionata al vecchio programma");
-                ExecOperationInCompatibilityMode();
+                if (!ExecOperationInCompatibilityMode())
+                    throw new Exception("Esecuzione dell'operazione in modalità compatibile fallita");
             }
             catch (Exception ex)
             {

@@ -15,9 +15,9 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
             if (path.IsEmpty())
                 return false;
 
-            // The condition needs both characters at index 0, which cannot happen, so it never
-            // returns false here.
-            if (path.IndexOf("\\") == 0 && path.IndexOf('/') == 0)
+            // A path that begins with a backslash, or with a slash where that is not the directory
+            // separator, is rejected.
+            if (path.IndexOf("\\") == 0 || (path.IndexOf('/') == 0 && Path.DirectorySeparatorChar != '/'))
                 return false;
 
             try
