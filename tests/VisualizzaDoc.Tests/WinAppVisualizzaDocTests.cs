@@ -134,7 +134,7 @@ namespace VisualizzaDoc.Tests
         [Fact]
         public void TerminalServerHandsTheLinesToTheClientAndEndsOnItsAnswer()
         {
-            string input = Runs.WriteInput(work, "term.ave", "@AVES=LOCALE", "@PERC=C:\\Archivio\\", "@NOMD=FATT0001.PDF", "@AVES=?");
+            string input = Runs.WriteInput(work, "term.ave", "@AVES=LOCALE", "@PERC=C:\\Archivio\\", "@NOME=FATT0001.PDF", "@AVES=?");
             using (Process program = Runs.Start(work, "mono", Runs.OldProgram, input))
             {
                 try
@@ -204,6 +204,8 @@ namespace VisualizzaDoc.Tests
 
             Assert.Equal("FATT0001.PDF", file.Name);
             Assert.True(File.Exists(Path.Combine(work, "estratti", "FATT0001.PDF")));
+            // The archive opened with the first, wrong password is closed too
+            Assert.DoesNotContain(Path.Combine(archive, "FATT0001.zip"), Runs.Run(work, "ls", "-l", "/proc/" + Process.GetCurrentProcess().Id + "/fd"));
         }
 
         [Fact]

@@ -176,7 +176,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 					Int16 rowNum = 0;
 					while (reader.Peek() >= 0) {
 						line = reader.ReadLine();
-						line.Replace("@NOME", "@NOMD", true);
+						line = line.Replace("@NOME", "@NOMD", true);
 						rowNum += 1;
 						if (rowNum == 2) {
 							prepearedFileContent.AppendLine("@AVES=VISUAL");
@@ -632,6 +632,9 @@ namespace Braranex.VisualizzaDoc.WinApp
 									Password = this.encryptValue(NOMEFILE).ToUpper();
 									break;
 								}
+						}
+						if ((unzipper != null)) {
+							unzipper.Dispose();
 						}
 						unzipper = new Unzipper();
 						unzipper.Load(zipFilePath, Password);
