@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
@@ -280,12 +279,11 @@ namespace Braranex.VisualizzaDoc.WinApp
 		#endregion
 
 		
-		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
 		private bool Start()
 		{
 			string cString = string.Empty;
 			string Comando = string.Empty;
-			object PROFILE = false;
+			bool PROFILE = false;
 
 			Utils.ExecuteShellCommandResultInfo shellInfo = null;
 
@@ -318,8 +316,8 @@ namespace Braranex.VisualizzaDoc.WinApp
 						DIRECT_LINEA4 = true;
 						NOMEFILE = Strings.Mid(NOMEFILE, 1, Strings.InStr(NOMEFILE, "@LOCALE", CompareMethod.Binary) - 2);
 					} else {
-						Password = Strings.Mid(NOMEFILE, Convert.ToInt32(AperturaComando + 5));
-						NOMEFILE = Strings.Mid(NOMEFILE, 1, Convert.ToInt32(AperturaComando + 3));
+						Password = Strings.Mid(NOMEFILE, AperturaComando + 5);
+						NOMEFILE = Strings.Mid(NOMEFILE, 1, AperturaComando + 3);
 					}
 					//'========================================================================================
 
@@ -438,7 +436,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 						}
 
 						if (PERCDEST.IsEmpty() || NOMEFILE.IsEmpty()) {
-							global::Microsoft.VisualBasic.CompilerServices.ProjectData.EndApp();
+							Microsoft.VisualBasic.CompilerServices.ProjectData.EndApp();
 						}
 
 						//The most recently used path/files
@@ -467,7 +465,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 						FileInfo file = ExtractFileFromArchive(cFile, tempDirPath);
 						NOMEFILE = file.Name;
 
-						if (global::Microsoft.VisualBasic.CompilerServices.Operators.ConditionalCompareObjectEqual(PROFILE, true, false)) {
+						if (PROFILE) {
 							string NOMEFILEpath = PathsUtils.CombineWinPath(new string[] { tempDirPath, NOMEFILE });
 							string corpo = "Invio mail da Aves";
 							this.creaFileSendMail(ref NOMEFILEpath, ref cString, ref corpo);
@@ -655,12 +653,10 @@ namespace Braranex.VisualizzaDoc.WinApp
 				//' ---------------------------------------------------------------------------------------------
 				// Elimina eventuali files con lo stesso nome nella directory destinazione
 				if ((unzipper != null)) {
-					var IML = unzipper.FileCount - 1;
-					for (int IM = 0; IM <= IML; IM++) {
-						if (!unzipper[IM].IsEmpty()) {
+					for (int i = 0; i < unzipper.FileCount; i++) {
+						if (!unzipper[i].IsEmpty()) {
 							// Elimina il file se esiste nella cartella di destinazione
-							string fileName;
-							fileName = PathsUtils.CombineWinPath(percorsoUnzip, unzipper[IM]);
+							string fileName = PathsUtils.CombineWinPath(percorsoUnzip, unzipper[i]);
 							if (File.Exists(fileName)) {
 								FilesUtils.TryToDelete(fileName);
 							}
@@ -678,11 +674,9 @@ namespace Braranex.VisualizzaDoc.WinApp
 				}
 				FileInfo extractedFile = new FileInfo(unzipper[0]);
 				return extractedFile;
-			} catch (AppManagedException ae_ex) {
-				AppManagedException ex = ae_ex;
+			} catch (AppManagedException ex) {
 				throw ex;
-			} catch (Exception e_ex) {
-				Exception ex = e_ex;
+			} catch (Exception ex) {
 				throw new AppManagedException("Impossibile estrarre il documento dall'archivio a causa di un errore imprevisto", ex.Message);
 			} finally {
 				if ((unzipper != null)) {
@@ -785,7 +779,6 @@ namespace Braranex.VisualizzaDoc.WinApp
 
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
 		private void creaFileperWb(string nomefile, string nrDomanda)
 		{
 			if ((Directory.Exists(PercOUTPUT))) {
@@ -803,7 +796,6 @@ namespace Braranex.VisualizzaDoc.WinApp
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
 		private string cambiaDominioEmail(ref string EmailOriginale)
 		{
 			//verifico che non ci sia qualcosa di brutto nella mail di input
@@ -822,12 +814,12 @@ namespace Braranex.VisualizzaDoc.WinApp
 			//'==================================================================
 			//'Se esiste email.ini
 			//'==================================================================
-			if ((global::Microsoft.VisualBasic.FileSystem.Dir(currentDir+"\\email.ini", FileAttribute.Normal) != ""))
+			if ((Microsoft.VisualBasic.FileSystem.Dir(currentDir+"\\email.ini", FileAttribute.Normal) != ""))
 			{
 				string cKey = "Email";
 				string sFile = currentDir+"\\email.ini";
 				string dominioAssociato = leggi(ref cKey,ref CurrentDomain,ref sFile);
-				if (global::Microsoft.VisualBasic.CompilerServices.Operators.CompareString(dominioAssociato, "", false) != 0)
+				if (dominioAssociato != "")
 				{
 					emailNuova = string.Concat(nomeUser, "@", dominioAssociato);
 				}
@@ -838,7 +830,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 		private string leggi(ref string Sez, ref string Key, ref string File)
 		{
 			var retVal = new StringBuilder(255);
-			var nRetLen = Convert.ToInt16(Utils.GetPrivateProfileString(Sez, Key, "", retVal, 255, File));
+			var nRetLen = Utils.GetPrivateProfileString(Sez, Key, "", retVal, 255, File);
 
 			return Strings.Left(retVal.ToString(), nRetLen);
 		}
