@@ -366,8 +366,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 										}
 									case "@MAIL=":
 										{
-											string mailValue = Strings.Mid(row, 6 + 1);
-											Mail = cambiaDominioEmail(ref mailValue);
+											Mail = cambiaDominioEmail(Strings.Mid(row, 6 + 1));
 											PROFILE = true;
 											break;
 										}
@@ -466,9 +465,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 						NOMEFILE = file.Name;
 
 						if (PROFILE) {
-							string NOMEFILEpath = PathsUtils.CombineWinPath(new string[] { tempDirPath, NOMEFILE });
-							string corpo = "Invio mail da Aves";
-							this.creaFileSendMail(ref NOMEFILEpath, ref cString, ref corpo);
+							this.creaFileSendMail(PathsUtils.CombineWinPath(new string[] { tempDirPath, NOMEFILE }), cString, "Invio mail da Aves");
 
 							string sendMailApp = Path.Combine(MyApp.AppWorkingDirectory, "sendmail.exe");
 							string sendMailInput = PathsUtils.CombineWinPath(MyApp.AppWorkingDirectory, "mail.txt");
@@ -557,8 +554,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 				//' ---------------------------------------------------------------------------------------------
 				this.ShowWarningMessage(ex.CustomerErrorMessage);
 				//' ---------------------------------------------------------------------------------------------
-				object internalError = ex.InternalErrorMessage;
-				this.AppendErrorOnResponseFile(PercOUTPUT, Nqry, ref internalError);
+				this.AppendErrorOnResponseFile(PercOUTPUT, Nqry, ex.InternalErrorMessage);
 
 				MyProject.Computer.Clipboard.SetText("@AVES=ANNULLAT");
 				return false;
@@ -568,8 +564,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 				//' ---------------------------------------------------------------------------------------------
 				this.ShowWarningMessage("Si è verificato un errore imprevisto, consultare i log per maggiori informazioni");
 				//' ---------------------------------------------------------------------------------------------
-				object errorMessage = ex.Message;
-				this.AppendErrorOnResponseFile(PercOUTPUT, Nqry, ref errorMessage);
+				this.AppendErrorOnResponseFile(PercOUTPUT, Nqry, ex.Message);
 
 				MyProject.Computer.Clipboard.SetText("@AVES=ANNULLAT");
 				return false;
@@ -754,7 +749,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 			}
 		}
 
-		private void creaFileSendMail(ref string allegato, ref string oggetto, ref string corpo)
+		private void creaFileSendMail(string allegato, string oggetto, string corpo)
 		{
 			if ((oggetto.IsEmpty())) {
 
@@ -796,7 +791,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 			}
 		}
 
-		private string cambiaDominioEmail(ref string EmailOriginale)
+		private string cambiaDominioEmail(string EmailOriginale)
 		{
 			//verifico che non ci sia qualcosa di brutto nella mail di input
 			if (string.IsNullOrEmpty(EmailOriginale))
@@ -816,9 +811,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 			//'==================================================================
 			if ((Microsoft.VisualBasic.FileSystem.Dir(currentDir+"\\email.ini", FileAttribute.Normal) != ""))
 			{
-				string cKey = "Email";
-				string sFile = currentDir+"\\email.ini";
-				string dominioAssociato = leggi(ref cKey,ref CurrentDomain,ref sFile);
+				string dominioAssociato = leggi("Email", CurrentDomain, currentDir+"\\email.ini");
 				if (dominioAssociato != "")
 				{
 					emailNuova = string.Concat(nomeUser, "@", dominioAssociato);
@@ -827,7 +820,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 			return emailNuova;
 		}
 
-		private string leggi(ref string Sez, ref string Key, ref string File)
+		private string leggi(string Sez, string Key, string File)
 		{
 			var retVal = new StringBuilder(255);
 			var nRetLen = Utils.GetPrivateProfileString(Sez, Key, "", retVal, 255, File);
@@ -859,11 +852,11 @@ namespace Braranex.VisualizzaDoc.WinApp
 			}
 		}
 
-		public void AppendErrorOnResponseFile(string PercOUTPUT, string Nqry, ref object renamedString)
+		public void AppendErrorOnResponseFile(string PercOUTPUT, string Nqry, string errorMessage)
 		{
 			if (FlagEXPO) {
 				try {
-					AvesUtils.File.WriteAllTextOnTerminalFile(PercOUTPUT + "R" + Nqry + ".ERR", "VisualizzaDoc" + renamedString);
+					AvesUtils.File.WriteAllTextOnTerminalFile(PercOUTPUT + "R" + Nqry + ".ERR", "VisualizzaDoc" + errorMessage);
 				} catch (Exception ex) {
 					MyApp.Logs.AppendError(ex);
 				}
