@@ -581,7 +581,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 				try {
 					Application.DoEvents();
 					System.Threading.Thread.Sleep(200);
-					MyProject.Computer.Clipboard.SetText("@AVES=VISUALIZ");
+					MyProject.Computer.Clipboard.SetText(text);
 					Application.DoEvents();
 					success = true;
 				} catch (Exception ex) {
@@ -683,7 +683,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 
 		private bool aveFileIsTerminalFile(string filePath)
 		{
-			using (StreamReader file = new StreamReader(NOMEFILE)) {
+			using (StreamReader file = new StreamReader(filePath)) {
 				while ((file.Peek() >= 0)) {
 					string row = file.ReadLine().Trim();
 					if ((row.IsEqual("@AVES=LOCALE", true) || row.IsEqual("@AVES=LOCALENC", true))) {
