@@ -169,7 +169,7 @@ namespace Braranex.VisualizzaDoc.WinApp
 
 				string toAddVersionLine = string.Format("@VERSIONE={0}", AvesUtils.App.GetAvesTerminalFormatVersion(MyProject.Application.Info.Version, true));
 
-				System.Text.StringBuilder prepearedFileContent = new System.Text.StringBuilder();
+				System.Text.StringBuilder preparedFileContent = new System.Text.StringBuilder();
 				using (StreamReader reader = AvesUtils.File.OpenTerminalFile(startInfo.InputFilePath)) {
 					string line;
 					Int16 rowNum = 0;
@@ -178,18 +178,18 @@ namespace Braranex.VisualizzaDoc.WinApp
 						line = line.Replace("@NOME", "@NOMD", true);
 						rowNum += 1;
 						if (rowNum == 2) {
-							prepearedFileContent.AppendLine("@AVES=VISUAL");
-							prepearedFileContent.AppendLine(toAddVersionLine);
-							prepearedFileContent.AppendLine(line.TrimEnd());
+							preparedFileContent.AppendLine("@AVES=VISUAL");
+							preparedFileContent.AppendLine(toAddVersionLine);
+							preparedFileContent.AppendLine(line.TrimEnd());
 						} else {
 							if (line.TrimEnd().IsEqual("@AVES=?", true)) {
 								line = "@AVES=LOCALENC";
 							}
-							prepearedFileContent.AppendLine(line.TrimEnd());
+							preparedFileContent.AppendLine(line.TrimEnd());
 						}
 					}
 				}
-				e.Result = new TerminalWorker_CompletedInfo(startInfo.InputFilePath, prepearedFileContent.ToString().TrimEnd("\r\n", StringComparison.CurrentCultureIgnoreCase));
+				e.Result = new TerminalWorker_CompletedInfo(startInfo.InputFilePath, preparedFileContent.ToString().TrimEnd("\r\n", StringComparison.CurrentCultureIgnoreCase));
 			} catch (Exception ex) {
 				e.Result = new TerminalWorker_CompletedInfo(ex);
 			}

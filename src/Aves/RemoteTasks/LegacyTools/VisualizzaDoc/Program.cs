@@ -25,7 +25,7 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
         /// </summary>
         static System.Threading.EventWaitHandle resetEvent = null;
 
-        static ClientHostFactoryService wcfClientHosFactoryService = null;
+        static ClientHostFactoryService wcfClientHostFactoryService = null;
 
         [STAThread]
         static void Main(string[] args)
@@ -178,9 +178,9 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
                 InstanceContext context = new InstanceContext(
                     new LegacyToolsServiceCallback(OnAvesHaveProcessedRequest));
 
-                wcfClientHosFactoryService = new ClientHostFactoryService();
+                wcfClientHostFactoryService = new ClientHostFactoryService();
 
-                var client = wcfClientHosFactoryService.CreateLegacyToolsClient(context, process);
+                var client = wcfClientHostFactoryService.CreateLegacyToolsClient(context, process);
 
                 /* In questo caso non è stato possibile inizializzare la connessione WCF 
                  * ma l'operazione può essere comunque effettuata in modalità compatibile */
@@ -216,10 +216,10 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
             {
                 // The finally block runs on every path, including the early returns to
                 // compatibility mode, so the factory is always disposed.
-                if (wcfClientHosFactoryService != null)
+                if (wcfClientHostFactoryService != null)
                 {
-                    wcfClientHosFactoryService.Dispose();
-                    wcfClientHosFactoryService = null;
+                    wcfClientHostFactoryService.Dispose();
+                    wcfClientHostFactoryService = null;
                 }
 
                 BasicMyApp.Dispose();

@@ -72,9 +72,7 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
                 return;
             }
 
-            System.Diagnostics.Process selProc = (System.Diagnostics.Process)this.ProcsList.SelectedItems[0].Tag;
-
-            _SelectedProcess = selProc;
+            _SelectedProcess = (System.Diagnostics.Process)this.ProcsList.SelectedItems[0].Tag;
 
             // Setting DialogResult closes the modal dialog and returns OK to ShowDialog.
             this.DialogResult = DialogResult.OK;
