@@ -145,7 +145,15 @@ namespace VisualizzaDoc.Tests
 
         public static string Clipboard()
         {
-            return Run(Root, "xsel", "-o", "-b");
+            // xsel now and then hangs on a clipboard that changes owner: such a read counts as empty
+            using (Process xsel = Start(Root, "xsel", "-o", "-b"))
+            {
+                var output = xsel.StandardOutput.ReadToEndAsync();
+                if (xsel.WaitForExit(5000))
+                    return output.Result;
+                xsel.Kill();
+                return "";
+            }
         }
 
         public static void AnswerOnClipboard(string text)
@@ -156,6 +164,8 @@ namespace VisualizzaDoc.Tests
                 xsel.StandardInput.Close();
                 xsel.WaitForExit();
             }
+            // xsel forks the process that takes the clipboard, and it may not hold it yet
+            Assert.True(WaitFor(() => Clipboard() == text));
         }
     }
 }
