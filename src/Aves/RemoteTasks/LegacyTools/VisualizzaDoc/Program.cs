@@ -165,8 +165,7 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
 
                 if (!process.ProcessIsAvailable)
                 {
-                    if (!ExecOperationInCompatibilityMode())
-                        throw new Exception("Esecuzione dell'operazione in modalità compatibile fallita");
+                    ExecOperationInCompatibilityModeOrThrow();
 
                     return;
                 }
@@ -187,8 +186,7 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
 
                 if (client == null)
                 {
-                    if (!ExecOperationInCompatibilityMode())
-                        throw new Exception("Esecuzione dell'operazione in modalità compatibile fallita");
+                    ExecOperationInCompatibilityModeOrThrow();
 
                     return;
                 }
@@ -268,6 +266,15 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
         }
 
         /// <summary>
+        /// Esegue l'operazione in modalità compatibile; un fallimento arriva a Main, che lo segnala
+        /// </summary>
+        private static void ExecOperationInCompatibilityModeOrThrow()
+        {
+            if (!ExecOperationInCompatibilityMode())
+                throw new Exception("Esecuzione dell'operazione in modalità compatibile fallita");
+        }
+
+        /// <summary>
         /// Invia ad AVES, tramite il client WCF fornito, la richiesta descritta nel file di input
         /// e resta in attesa della notifica di completamento
         /// <para />Se l'endpoint non è disponibile l'operazione viene eseguita in modalità compatibile
@@ -333,8 +340,7 @@ namespace Braranex.Aves.RemoteTasks.LegacyTools.VisualizzaDoc
                 // Only a missing endpoint falls back to the legacy program; any other error is
                 // rethrown to Main.
                 BasicMyApp.Logs.AppendAlert("Endpoint non disponibile. Operazione ridirezionata al vecchio programma");
-                if (!ExecOperationInCompatibilityMode())
-                    throw new Exception("Esecuzione dell'operazione in modalità compatibile fallita");
+                ExecOperationInCompatibilityModeOrThrow();
             }
             catch (Exception ex)
             {
