@@ -61,14 +61,21 @@ namespace VisualizzaDoc.Tests
         /// <summary>Runs the program to its end and returns what it and its children wrote</summary>
         public static string Run(string workDir, string fileName, params string[] args)
         {
-            using (Process process = Start(workDir, fileName, args))
+            string output = Output(Start(workDir, fileName, args), 60000);
+            Assert.True(output != null, fileName + " " + string.Join(" ", args) + " did not end");
+            return output;
+        }
+
+        /// <summary>What the process wrote, or null when it did not end in time (it is then killed)</summary>
+        static string Output(Process process, int milliseconds)
+        {
+            using (process)
             {
                 var output = process.StandardOutput.ReadToEndAsync();
-                bool exited = process.WaitForExit(60000);
-                if (!exited)
-                    process.Kill();
-                Assert.True(exited, fileName + " " + string.Join(" ", args) + " did not end");
-                return output.Result;
+                if (process.WaitForExit(milliseconds))
+                    return output.Result;
+                process.Kill();
+                return null;
             }
         }
 
@@ -146,14 +153,7 @@ namespace VisualizzaDoc.Tests
         public static string Clipboard()
         {
             // xsel now and then hangs on a clipboard that changes owner: such a read counts as empty
-            using (Process xsel = Start(Root, "xsel", "-o", "-b"))
-            {
-                var output = xsel.StandardOutput.ReadToEndAsync();
-                if (xsel.WaitForExit(5000))
-                    return output.Result;
-                xsel.Kill();
-                return "";
-            }
+            return Output(Start(Root, "xsel", "-o", "-b"), 5000) ?? "";
         }
 
         public static void AnswerOnClipboard(string text)
